@@ -294,7 +294,7 @@ namespace tgus2docx
 	    	}
 	    	
 	    	// This method only ever sets the shared flag; it does not clear it.
-	    	if (_version.Version >= TGFileVersion.TGVersion.ver5)
+	    	if (_version.Version >= TGFileVersion.TGXSVersion.TGXS2000)
 	    	{
 	    		TGConst.Over2000File = true;
 	    	}
@@ -512,17 +512,17 @@ namespace tgus2docx
 		  					// 次のためにプリント設定が必要
 		  					printset = new TGPrintSettings(this._version.Version, tguspara);
 		  					// ページをリセットするかどうか
-							if(this._version.Version >= TGFileVersion.TGVersion.ver5)
+							if(this._version.Version >= TGFileVersion.TGXSVersion.TGXS2000)
 							{
 								// 設定を読み込む
 									printset.ResetPage = ((XmlElement)n).GetAttribute("reset-page").ToLower() == "true";
 							}
-							else if(this._version.Version >= TGFileVersion.TGVersion.ver4)
+							else if(this._version.Version >= TGFileVersion.TGXSVersion.TGXS1300)
 							{
 								// 設定を読み込む
 									printset.ResetPage = ((XmlElement)n).GetAttribute("reset-page").ToLower() == "true";
 							}
-							else if(this._version.Version >= TGFileVersion.TGVersion.ver3)
+							else if(this._version.Version >= TGFileVersion.TGXSVersion.TGXS1200)
 							{
 								// 設定を読み込む
 									printset.ResetPage = ((XmlElement)n).GetAttribute("reset-page").ToLower() == "true";
@@ -607,7 +607,7 @@ namespace tgus2docx
     	this._tgprintcnt = this._tgprint.Count;
     	// At this point _tgprintcnt counts question sheets only. When there are two or more, each
     	// one starts page numbering at 1.
-    	if(this._version.Version >= TGFileVersion.TGVersion.ver4)
+    	if(this._version.Version >= TGFileVersion.TGXSVersion.TGXS1300)
     	{
     		// Ver4以降で2プリント作ることが可能
     		if(this._tgprintcnt > 1){
@@ -618,7 +618,7 @@ namespace tgus2docx
     	}
 
         // 解答用紙とセットになっているかどうかをチェック
-        if(this._version.Version >= TGFileVersion.TGVersion.ver4)
+        if(this._version.Version >= TGFileVersion.TGXSVersion.TGXS1300)
         {
         	try
         	{

@@ -547,6 +547,7 @@ namespace tgus2docx
         /// <param name="ver">tgfileのバージョン文字列。</param>
         public TGFileVersion(string ver)
         {
+            SetTGFileVersion(ver);
         }
 
         public TGFileVersion()

@@ -1,0 +1,52 @@
+using System.IO;
+using Xunit;
+
+namespace tgus2docx.Tests
+{
+    /// <summary>Command-line mode: one .tgus in, DIR/name.docx out, errors as text.</summary>
+    public class CommandLineTests
+    {
+        [Fact]
+        public void ConvertsArchiveBesideIt()
+        {
+            string tgus = Tgus.Simple("<frame type=\"mondai\"><p>こんにちは hello</p></frame>");
+
+            var doc = Tgus.Document(tgus);
+
+            Assert.Equal("こんにちは hello", Tgus.Select(doc, "//w:t")[0].InnerText);
+            Assert.Equal(Path.Combine(Path.GetDirectoryName(tgus), "sample.docx"), Converter.CreateDocxFileName(tgus).Replace('\\', '/'));
+            Assert.False(Directory.Exists(TGConst.GetTempFolder()));
+        }
+
+        [Theory]
+        [InlineData("zip", "[ ET-101 ]")]
+        [InlineData("no-other", "[ ET-108 ]")]
+        [InlineData("no-tgxml", "[ ET-104 ]")]
+        [InlineData("bad-xml", "[ ET-102 ]")]
+        public void LoadErrorsAreReported(string fault, string prefix)
+        {
+            string tgus;
+            string other = Tgus.Other("TGXS:1.200");
+            string text = Tgus.FcText("<frame type=\"mondai\"><p>x</p></frame>");
+            switch (fault)
+            {
+                case "zip":
+                    tgus = Path.Combine(Tgus.NewFolder(), "sample.tgus");
+                    File.WriteAllText(tgus, "not a zip");
+                    break;
+                case "no-other":
+                    tgus = Tgus.Archive("tgxml/tgxml.tgus", text);
+                    break;
+                case "no-tgxml":
+                    tgus = Tgus.Archive("tgxml/other.tgus", other);
+                    break;
+                default:
+                    tgus = Tgus.Archive("tgxml/other.tgus", other, "tgxml/tgxml.tgus", "<fctext><frame>");
+                    break;
+            }
+
+            Assert.StartsWith(prefix + " ", Tgus.Convert(tgus));
+            Assert.False(File.Exists(Converter.CreateDocxFileName(tgus)));
+        }
+    }
+}
