@@ -319,8 +319,27 @@ namespace tgus2docx
             Process[] cur_pros = Process.GetProcessesByName(
                 Process.GetCurrentProcess().ProcessName);
 
-            // The list includes this process, so more than one entry means another copy with the
-            // same process name is running.
+            // Under Mono every other copy is named after the runtime, so the copies are the
+            // processes that have loaded this program's file.
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                string exe = Path.GetFileName(typeof(tgus2docx).Assembly.Location);
+                cur_pros = Array.FindAll(Process.GetProcesses(), p =>
+                {
+                    try
+                    {
+                        foreach (ProcessModule m in p.Modules)
+                        {
+                            if (m.ModuleName == exe) return true;
+                        }
+                    }
+                    catch (Exception) { }
+                    return false;
+                });
+            }
+
+            // The list includes this process, so more than one entry means another copy of the
+            // program is running.
             if (cur_pros.Length > 1)
             {
                 MessageBox.Show(null, "docX変換ツールは既に" +
