@@ -805,8 +805,8 @@ namespace tgus2docx
 
 		/// <summary>
 		/// Values are in em and scaled by 100 into Word's hundredths of a character. firstline =
-		/// indent - indent2, and the left indent is margin + indent2 + firstline. For indent=1em,
-		/// indent2=0 this gives leftChars 100 and firstlineChars 100. A negative difference becomes
+		/// indent - indent2, and the left indent is margin + indent2. For indent=1em, indent2=0
+		/// this gives leftChars 0 and firstlineChars 100. A negative difference becomes
 		/// hangingChars.
 		/// </summary>
 		public static XmlElement CreateWordProcessingIndent(XmlDocument doc, string strmarginleft, string strindent, string strindent2)
@@ -822,7 +822,7 @@ namespace tgus2docx
 
 			firstlinechars = indent - indent2;
 
-			lefttabchars = marginleft + indent2 + firstlinechars;
+			lefttabchars = marginleft + indent2;
 
 			e.SetAttribute("leftChars", nsuri_w, string.Format("{0}", lefttabchars));
 			if (firstlinechars != 0)
@@ -1561,8 +1561,7 @@ namespace tgus2docx
 			}
 			tgrows = tgtable.SelectNodes("tgroup/tbody/row");
 			tblPr.AppendChild(CreateWordProcessingTableCellMargin(doc, "tblCellMar", "0mm", "0mm", "0mm", "0mm"));
-			// The element name here is tblLock.
-			XmlElement tblLook = doc.CreateElement("w", "tblLock", nsuri_w);
+			XmlElement tblLook = doc.CreateElement("w", "tblLook", nsuri_w);
 			tblLook.SetAttribute("val", nsuri_w, "0000");
 			tblPr.AppendChild(tblLook);
 			XmlElement tblLayout = doc.CreateElement("w", "tblLayout", nsuri_w);
@@ -1983,9 +1982,9 @@ namespace tgus2docx
 					break;
 			}
 			br.SetAttributeNode(type);
-			// The w:br is placed inside rPr.
-			rPr.AppendChild(br);
+			// The w:br is a child of the run, after its rPr.
 			r.AppendChild(rPr);
+			r.AppendChild(br);
 			p.AppendChild(r);
 
 			return p;
@@ -2470,9 +2469,8 @@ namespace tgus2docx
 		private static readonly Regex RegexUnits = new Regex(@"^[\s]*(?<value>[0-9]+[\.]?[0-9]*)[\s]*(?<unit>[pP][tT]|[mM][mM])[\s]*$");
 
 		/// <summary>
-		/// Returns whole points, truncating. Both "12.5pt" and a non-numeric string give 0.
-		/// "12.5pt" gives 0 because int.Parse fails on the fraction and the resulting
-		/// FormatException is not caught. 10mm gives 28.
+		/// Returns whole points, truncating: "12.5pt" gives 12 and 10mm gives 28. A non-numeric
+		/// string gives 0.
 		/// </summary>
 		public static int SizeStringToPoints(string str)
 		{
@@ -2484,7 +2482,7 @@ namespace tgus2docx
 				switch (m.Groups["unit"].Value.ToLower())
 				{
 					case "pt":
-						return int.Parse(m.Groups["value"].Value);
+						return (int)decimal.Parse(m.Groups["value"].Value);
 					case "mm":
 						return (int)(MillimetersToPoints(decimal.Parse(m.Groups["value"].Value)));
 				}

@@ -293,11 +293,8 @@ namespace tgus2docx
 	        	throw new Exception("tgusバージョンがサポート外です。");
 	    	}
 	    	
-	    	// This method only ever sets the shared flag; it does not clear it.
-	    	if (_version.Version >= TGFileVersion.TGXSVersion.TGXS2000)
-	    	{
-	    		TGConst.Over2000File = true;
-	    	}
+	    	// The shared flag follows the version of the file loaded last.
+	    	TGConst.Over2000File = _version.Version >= TGFileVersion.TGXSVersion.TGXS2000;
 		}
     	catch(Exception)
     	{

@@ -22,7 +22,7 @@ namespace tgus2docx.Tests
         {
             var all = new List<string> { version,
                 "paper-size:A4;orientation:portrait;margin-top:20;margin-bottom:20;margin-left:20;margin-right:20;",
-                "size:10.5;gyokan:5;mondai-size:10.5;mondai-gyokan:5;kaito-size:10.5;kaito-gyokan:5;" };
+                "size:10.5;gyokan:5;mondai-size:10.5;mondai-gyokan:5;kaito-size:10.5;kaito-gyokan:5;order:NORMAL;" };
             all.AddRange(lines);
             return string.Join(Environment.NewLine, all);
         }
