@@ -71,6 +71,8 @@ namespace tgus2docx
     /// <param name="tguspath"></param>
     public TGUSFile(string tguspath)
 		{
+    	// Clear deletes the folder held in _tgustemp, so it is set before the call.
+    	this._tgustemp = TGConst.GetTempFolder();
     	Clear();
 
     	this.errmsg = new ErrorMessage();

@@ -161,14 +161,14 @@ namespace tgus2docx
         public string OrderType { get { return _ordertype; } }
 
         /// <summary>
-        /// Only a non-empty string made of digits alone is parsed, e.g. "007" gives 7; "-3", " 5"
-        /// or "" give 1.
+        /// Only a non-empty string made of digits alone is parsed, e.g. "007" gives 7; "-3", " 5",
+        /// "" or a missing key give 1.
         /// </summary>
         public int StartPageNumber
         {
             get
             {
-                if (!Regex.IsMatch(_startpagenum, @"[^0-9]") && !string.IsNullOrEmpty(_startpagenum))
+                if (!string.IsNullOrEmpty(_startpagenum) && !Regex.IsMatch(_startpagenum, @"[^0-9]"))
                 {
                     return int.Parse(_startpagenum);
                 }

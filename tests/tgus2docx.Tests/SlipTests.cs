@@ -51,11 +51,7 @@ namespace tgus2docx.Tests
         public void Version2000FlagFollowsEachLoad()
         {
             string body = "<frame type=\"mondai\"><p>q</p></frame><frame type=\"zenkaito\"><p>Z</p></frame>";
-            string v2000 = Tgus.Archive(
-                "tgxml/other.tgus", Tgus.Other("TGXS:2.000", "show-kotae:FALSE;start-pagenum:1;"),
-                "tgxml/tgxml.tgus", Tgus.FcText(body),
-                "tgxml/AnswerPrint/ansother001.tgus", Tgus.Other("TGXS:2.000", "answer_create_date=1", "answer_update_date=1"),
-                "tgxml/AnswerPrint/answer001.tgus", Tgus.FcText(""));
+            string v2000 = Tgus.Later("TGXS:2.000", body, "show-kotae:FALSE;start-pagenum:1;");
             Assert.Contains("Z", Tgus.Document(v2000).InnerText);
 
             var doc = Tgus.Document(Tgus.Simple(body, "show-kotae:FALSE;"));

@@ -61,6 +61,17 @@ namespace tgus2docx.Tests
             return Archive("tgxml/other.tgus", Other("TGXS:1.200", settings), "tgxml/tgxml.tgus", FcText(body));
         }
 
+        /// <summary>
+        /// A TGXS 1.300 or later archive: AnswerPrint holds one answer file whose dates are equal,
+        /// so no answer sheet is built from it.
+        /// </summary>
+        public static string Later(string version, string body, params string[] settings)
+        {
+            return Archive("tgxml/other.tgus", Other(version, settings), "tgxml/tgxml.tgus", FcText(body),
+                "tgxml/AnswerPrint/ansother001.tgus", Other(version, "answer_create_date=1", "answer_update_date=1"),
+                "tgxml/AnswerPrint/answer001.tgus", FcText(""));
+        }
+
         /// <summary>Stores the arguments in Property as Main does before anything reads them.</summary>
         public static void StoreArgs(params string[] args)
         {
@@ -108,6 +119,35 @@ namespace tgus2docx.Tests
                 Directory.Delete(conv.ConverterTempFolder, true);
             }
             return messages[0];
+        }
+
+        /// <summary>
+        /// Loads as Converter.TGUSLoad joins the file object; the error text goes to error
+        /// ("" when it loaded). The temporary folder is deleted afterwards.
+        /// </summary>
+        public static TGUSFile Load(string tgus, out string error)
+        {
+            StoreArgs(tgus);
+            var conv = new Converter(tgus);
+            Attach(conv, new List<string>());
+            var file = new TGUSFile(tgus);
+            file.ErrorMessage = conv.ErrorMessage;
+            file.StatusMessage = conv.StatusMessage;
+            file.Load();
+            error = file.ErrorMessage.GetMessage();
+            TGConst.ClearTempFolder();
+            return file;
+        }
+
+        /// <summary>The texts of the w:t elements in document order, joined by "|".</summary>
+        public static string Texts(XmlDocument doc)
+        {
+            var texts = new List<string>();
+            foreach (XmlNode t in Select(doc, "//w:t"))
+            {
+                texts.Add(t.InnerText);
+            }
+            return string.Join("|", texts);
         }
 
         /// <summary>Converts and returns word/document.xml; the conversion must succeed.</summary>
