@@ -14,7 +14,7 @@ namespace tgus2docx.Tests
             var doc = Tgus.Document(tgus);
 
             Assert.Equal("こんにちは hello", Tgus.Select(doc, "//w:t")[0].InnerText);
-            Assert.Equal(Path.Combine(Path.GetDirectoryName(tgus), "sample.docx"), Converter.CreateDocxFileName(tgus).Replace('\\', '/'));
+            Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(tgus), "sample.docx")));
             Assert.False(Directory.Exists(TGConst.GetTempFolder()));
         }
 
