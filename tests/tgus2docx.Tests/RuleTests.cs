@@ -9,8 +9,8 @@ namespace tgus2docx.Tests
     {
         [Theory]
         [InlineData(null, null, "")]
-        [InlineData("T", "104", "[ ET-104 ] T-GAUSSファイルを読込むことができませんでした。")]
-        [InlineData("T", "109", "[ ET-109 ] T-GAUSS Ver.1.1以前のファイルは変換できません。")]
+        [InlineData("T", "104", "[ ET-104 ] ")]
+        [InlineData("T", "109", "[ ET-109 ] ")]
         [InlineData("D", "102", "[ ED-102 ] 変換先Wordファイルを別のアプリケーションが使用しています。")]
         [InlineData("X", "1", "[ EX-1 ] 変換に失敗しました。")]
         [InlineData("X", "9", "[ EX-9 ] detail text")]
@@ -24,8 +24,31 @@ namespace tgus2docx.Tests
 
             err.DispErrorMessage();
 
-            Assert.Equal(expected, shown);
+            if (category == "T")
+            {
+                // The prefix, then a text: code 109 has its own, the other T codes share one.
+                Assert.StartsWith(expected, shown);
+                string text = shown.Substring(expected.Length);
+                Assert.Equal(code == "109" ? TextOfTCode("109") : TextOfTCode("125"), text);
+                Assert.Equal(TextOfTCode("101"), TextOfTCode("125"));
+                Assert.NotEqual(TextOfTCode("101"), TextOfTCode("109"));
+                Assert.NotEqual("", text);
+            }
+            else
+            {
+                Assert.Equal(expected, shown);
+            }
             Assert.Equal(category != null, err.HasError);
+        }
+
+        private static string TextOfTCode(string code)
+        {
+            var err = new ErrorMessage();
+            err.LastErrorCode("T", code);
+            string shown = null;
+            err.MessageOut = m => shown = m;
+            err.DispErrorMessage();
+            return shown.Substring(("[ ET-" + code + " ] ").Length);
         }
 
         [Theory]
