@@ -29,10 +29,11 @@ namespace tgus2docx.Tests
                 // The prefix, then a text: code 109 has its own, the other T codes share one.
                 Assert.StartsWith(expected, shown);
                 string text = shown.Substring(expected.Length);
-                Assert.Equal(code == "109" ? TextOfTCode("109") : TextOfTCode("125"), text);
-                Assert.Equal(TextOfTCode("101"), TextOfTCode("125"));
-                Assert.NotEqual(TextOfTCode("101"), TextOfTCode("109"));
+                string shared = TextOfTCode("101"), own = TextOfTCode("109");
+                Assert.Equal(shared, TextOfTCode("125"));
+                Assert.NotEqual(shared, own);
                 Assert.NotEqual("", text);
+                Assert.Equal(code == "109" ? own : shared, text);
             }
             else
             {
