@@ -111,7 +111,7 @@ namespace tgus2docx
 			// 
 			this.ofDialog.DefaultExt = "tgus";
 			this.ofDialog.Filter = "T-GAUSSファイル|*.tgus";
-			this.ofDialog.InitialDirectory = "%USERPROFILE%\\My Documents";
+			this.ofDialog.InitialDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
 			this.ofDialog.SupportMultiDottedExtensions = true;
 			// 
 			// infoerr

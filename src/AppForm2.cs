@@ -279,6 +279,8 @@ namespace tgus2docx
             StatusReady();
             convert();
             // The process ends with exit code 0 whether the conversion succeeded or failed.
+            // Environment.Exit skips FormClosing, so the temporary folder is cleared here.
+            tempfolder_Clear();
             Environment.Exit(0);
         }
 

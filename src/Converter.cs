@@ -136,8 +136,7 @@ namespace tgus2docx
         {
             // Keeps the folder and base name and swaps the extension, e.g. "C:\work\test.tgs"
             // gives "C:\work\test.docx".
-            return string.Format("{0}\\{1}.docx",
-                Path.GetDirectoryName(filename), Path.GetFileNameWithoutExtension(filename));
+            return Path.ChangeExtension(filename, ".docx");
         }
 
         /// <summary>

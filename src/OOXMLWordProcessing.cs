@@ -599,11 +599,8 @@ namespace tgus2docx
 										if (child.SelectSingleNode("table") != null)
 											_body.AppendChild(CreateWordProcessingTable(_doc, (XmlElement)child.SelectSingleNode("table"), (((XmlElement)tgframe).HasAttribute("mondai-id")) ? ((XmlElement)tgframe).GetAttribute("mondai-id") : (0).ToString("D8")));
 										else
-										    try{
-										    	// A paragraph that throws while converting is
-										    	// silently dropped.
-										    	_body.AppendChild(CreateWordProcessingParagraph(_doc, (XmlElement) child, (((XmlElement)tgframe).HasAttribute("mondai-id"))? ((XmlElement)tgframe).GetAttribute("mondai-id") : (0).ToString("D8")));
-										    }catch{}
+											// A paragraph that throws fails the conversion, as a table does.
+											_body.AppendChild(CreateWordProcessingParagraph(_doc, (XmlElement) child, (((XmlElement)tgframe).HasAttribute("mondai-id"))? ((XmlElement)tgframe).GetAttribute("mondai-id") : (0).ToString("D8")));
 										break;
 									case "table":
 										// Two adjacent tables get an empty paragraph between them
@@ -1686,9 +1683,9 @@ namespace tgus2docx
 						span = true;
 					}
 
-					// The tcMar element is appended to the row itself, after the cell, not inside
-					// tcPr, once per grid column.
-					tbltr.AppendChild(tgentrymargins[emar]);
+					// The entry's own tcMar goes into the tcPr of the cell just added.
+					if (tv != null)
+						tbltr.LastChild.FirstChild.AppendChild(tgentrymargins[Array.IndexOf(tgentries, tv)]);
 					emar++;
 					span = false;
 				}
@@ -1904,7 +1901,7 @@ namespace tgus2docx
 				cols.SetAttribute("sep", nsuri_w, "1");
 			// Column gap equals the base font size times ColumnsSepWord in points. 10.5pt with 2
 			// words gives 21pt, which is 420 twips.
-			cols.SetAttribute("space", nsuri_w, string.Format("{0}", OOXMLPointsToTwips(decimal.Parse(tgps.Size) * decimal.Parse(tgps.ColumnsSepWord))));
+			cols.SetAttribute("space", nsuri_w, string.Format("{0}", OOXMLPointsToTwips(decimal.Parse(string.IsNullOrEmpty(tgps.Size) ? "10.5" : tgps.Size) * decimal.Parse(tgps.ColumnsSepWord))));
 
 			return cols;
 		}
@@ -1916,7 +1913,7 @@ namespace tgus2docx
 			docgrid.SetAttribute("type", nsuri_w, "lines");
 			// The line pitch is font size plus line spacing. With defaults 10.5 + 5 = 15.5pt this
 			// gives 310 twips.
-			docgrid.SetAttribute("linePitch", nsuri_w, string.Format("{0}", OOXMLPointsToTwips(decimal.Parse(tgps.Size) + decimal.Parse(tgps.LineSize))));
+			docgrid.SetAttribute("linePitch", nsuri_w, string.Format("{0}", OOXMLPointsToTwips(decimal.Parse(string.IsNullOrEmpty(tgps.Size) ? "10.5" : tgps.Size) + decimal.Parse(string.IsNullOrEmpty(tgps.LineSize) ? "5" : tgps.LineSize))));
 
 			return docgrid;
 		}
@@ -2228,7 +2225,9 @@ namespace tgus2docx
 					return CreateWordProcessingInlineElements(doc, para, pnext, null, qid, itp);
 			}
 
-			if (child.HasChildNodes)
+			// A font element that carries an fscale child is not walked; the font case below
+			// reads the scale from that child.
+			if (child.HasChildNodes && child.SelectSingleNode("self::font[fscale]|self::jfont[fscale]|self::lfont[fscale]") == null)
 			{
 				switch (child.LocalName)
 				{
@@ -2609,7 +2608,7 @@ namespace tgus2docx
 			{
 				if (Regex.IsMatch(letters, @"^\""?([0-9]+)em\""?"))
 				{
-					rlt = (OOXMLSizeStringToTwips(size) * int.Parse(Regex.Replace(letters, @"^([0-9]+)em", "$1"))).ToString();
+					rlt = (OOXMLSizeStringToTwips(size) * int.Parse(Regex.Replace(letters, @"^\""?([0-9]+)em\""?", "$1"))).ToString();
 				}
 				else if (Regex.IsMatch(letters, @"^\""?([0-9]+).([0-9])em\""?"))
 				{

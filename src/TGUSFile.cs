@@ -677,7 +677,7 @@ namespace tgus2docx
 		        	}
 		        	
 		        	// 解答用紙がちゃんと入っている時だけ作る
-		        	if(xml.SelectNodes("/fctext/frame/p[*]|table[*]").Count > 0)
+		        	if(xml.SelectNodes("/fctext/frame/p[*]|/fctext/frame/table[*]").Count > 0)
 		        	{
         				// ページ設定上書きで、ページリセット設定入れておかないと印刷部数で２部目から次ページが開始しちゃう
 						printset.StartPageNumber = 1;

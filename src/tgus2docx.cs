@@ -31,7 +31,7 @@ namespace tgus2docx
             if (ver >= TGFileVersion.TGXSVersion.TGXS1200)
             {
                 _papersize = (string)ht["paper-size"];
-                _orientation = (string)ht["orientation"];
+                _orientation = (string)ht["orientation"] ?? string.Empty;
                 _margintop = (string)ht["margin-top"];
                 _marginbottom = (string)ht["margin-bottom"];
                 _marginleft = (string)ht["margin-left"];
@@ -50,7 +50,7 @@ namespace tgus2docx
                 }
 
                 _dankan = (string)ht["dankan"];
-                _dankankei = (string)ht["dankan-kei"];
+                _dankankei = (string)ht["dankan-kei"] ?? string.Empty;
                 _pgformat = (string)ht["nombre-format"];
                 _pgalign = (string)ht["nombre-pos"];
                 _pgfontnm = (string)ht["nombre-font"];
@@ -62,7 +62,7 @@ namespace tgus2docx
                 _showkaisetsu = (string.IsNullOrEmpty((string)ht["show-kaisetsu"])) ? "TRUE" : (string)ht["show-kaisetsu"];
                 _daimonpb = (string.IsNullOrEmpty((string)ht["daimon-pagebreak"])) ? "TRUE" : (string)ht["daimon-pagebreak"];
                 _showpgnumber = (string.IsNullOrEmpty((string)ht["show-nombre"])) ? "TRUE" : (string)ht["show-nombre"];
-                _ordertype = (string)ht["order"];
+                _ordertype = (string)ht["order"] ?? string.Empty;
             }
         }
 

@@ -23,7 +23,8 @@ namespace tgus2docx.Tests
         [InlineData("no-other", "[ ET-108 ]")]
         [InlineData("no-tgxml", "[ ET-104 ]")]
         [InlineData("bad-xml", "[ ET-102 ]")]
-        public void LoadErrorsAreReported(string fault, string prefix)
+        [InlineData("mm-indent", "[ ED-101 ]")]
+        public void ErrorsAreReported(string fault, string prefix)
         {
             string tgus;
             string other = Tgus.Other("TGXS:1.200");
@@ -39,6 +40,9 @@ namespace tgus2docx.Tests
                     break;
                 case "no-tgxml":
                     tgus = Tgus.Archive("tgxml/other.tgus", other);
+                    break;
+                case "mm-indent":
+                    tgus = Tgus.Archive("tgxml/other.tgus", other, "tgxml/tgxml.tgus", Tgus.FcText("<frame type=\"mondai\"><p>x</p><p indent=\"2mm\">y</p></frame>"));
                     break;
                 default:
                     tgus = Tgus.Archive("tgxml/other.tgus", other, "tgxml/tgxml.tgus", "<fctext><frame>");

@@ -28,6 +28,8 @@ namespace tgus2docx.Tests
         [InlineData("<kakomi frame=\"thick\" bgcolor=\"#ffff00\">X</kakomi>Y", "w:bdr[@w:val='thick'][@w:sz='8']")]
         [InlineData("<kakomi frame=\"thin\" bgcolor=\"#ffff00\">X</kakomi>Y", "w:shd[@w:fill='FFFF00']")]
         [InlineData("<font size=\"10pt\"/><jidori width=\"3em\">X</jidori>Y", "w:fitText[@w:val='600'][@w:id='1']")]
+        [InlineData("<font size=\"10pt\"/><jidori width=\"&quot;3em&quot;\">X</jidori>Y", "w:fitText[@w:val='600'][@w:id='1']")]
+        [InlineData("<font size=\"10pt\"><fscale x=\"50\" y=\"100\"/></font>X", "w:w[@w:val='50']")]
         public void RunPropertiesApplyToTheirTextOnly(string inline, string property)
         {
             var doc = Convert(inline);

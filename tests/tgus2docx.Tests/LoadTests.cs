@@ -87,15 +87,17 @@ namespace tgus2docx.Tests
             Assert.Equal("1:5:a 2:7:b 3:100:c", string.Join(" ", file.PrintSheet.Select(p => p.PrintOrder + ":" + p.PrintID + ":" + p.PrintXml.InnerText)));
         }
 
-        [Fact]
-        public void AnswerSheetIsBuiltWhenDatesDifferAndFollowsItsQuestionSheet()
+        [Theory]
+        [InlineData("<p><font size=\"10.5pt\"/>ansA</p>")]
+        [InlineData("<table><tgroup cols=\"1\"><colspec colname=\"1\" colwidth=\"20mm\"/><tbody><row><entry colname=\"1\"><para>ansA</para></entry></row></tbody></tgroup></table>")]
+        public void AnswerSheetIsBuiltWhenDatesDifferAndFollowsItsQuestionSheet(string answer)
         {
             string body = "<frame type=\"mondai\"><p>A</p></frame><ptbreak/><frame type=\"mondai\"><p>B</p></frame>";
             string tgus = Tgus.Archive(
                 "tgxml/other.tgus", Tgus.Other("TGXS:1.300", "12345678,00000001,1", "12345678,00000002,2"),
                 "tgxml/tgxml.tgus", Tgus.FcText(body),
                 "tgxml/AnswerPrint/ansother001.tgus", Tgus.Other("TGXS:1.300", "answer_create_date=1", "answer_update_date=2", "print_id=1", "print_name=a"),
-                "tgxml/AnswerPrint/answer001.tgus", Tgus.FcText("<frame type=\"mondai\"><p><font size=\"10.5pt\"/>ansA</p></frame>"),
+                "tgxml/AnswerPrint/answer001.tgus", Tgus.FcText("<frame type=\"mondai\">" + answer + "</frame>"),
                 "tgxml/AnswerPrint/ansother002.tgus", Tgus.Other("TGXS:1.300", "answer_create_date=1", "answer_update_date=1", "print_id=2", "print_name=b"),
                 "tgxml/AnswerPrint/answer002.tgus", Tgus.FcText("<frame type=\"mondai\"><p><font size=\"10.5pt\"/>ansB</p></frame>"));
 

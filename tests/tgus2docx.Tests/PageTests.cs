@@ -31,6 +31,21 @@ namespace tgus2docx.Tests
             Assert.Equal("360", Tgus.Attr(doc, "/w:document/w:body/w:sectPr/w:docGrid/@w:linePitch"));
         }
 
+        [Theory]
+        [InlineData("orientation:portrait;size:;gyokan:;order:NORMAL;dansu:2;dankan-kei:TRUE;dankan:2;", "1")]
+        [InlineData("size:10.5;gyokan:5;dansu:2;dankan:2;", null)]
+        public void EmptyOrMissingSettingsTakeTheirDefaults(string settings, string sep)
+        {
+            string other = "TGXS:1.200" + System.Environment.NewLine + "paper-size:A4;margin-top:20;margin-bottom:20;margin-left:20;margin-right:20;" + settings;
+
+            var doc = Tgus.Document(Tgus.Archive("tgxml/other.tgus", other, "tgxml/tgxml.tgus", Tgus.FcText(Mondai)));
+
+            Assert.Equal("310", Tgus.Attr(doc, "/w:document/w:body/w:sectPr/w:docGrid/@w:linePitch"));
+            Assert.Equal(sep, Tgus.Attr(doc, "//w:sectPr/w:cols/@w:sep"));
+            Assert.Equal("420", Tgus.Attr(doc, "//w:sectPr/w:cols/@w:space"));
+            Assert.Null(Tgus.Attr(doc, "//w:pgSz/@w:orient"));
+        }
+
         [Fact]
         public void ColumnsAndOneColumnHeaderSection()
         {

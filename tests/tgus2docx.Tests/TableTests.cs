@@ -48,7 +48,8 @@ namespace tgus2docx.Tests
         {
             var doc = Convert("", 1, "<row><entry colname=\"1\" padding=\"1mm,2mm,3mm,4mm\"><diag-a/><para>x</para></entry></row>");
 
-            Assert.Equal("226 113 56 170", Cells(doc, "//w:tr/w:tcMar/*/@w:w"));
+            Assert.Equal("226 113 56 170", Cells(doc, "//w:tc/w:tcPr/w:tcMar/*/@w:w"));
+            Assert.Equal(0, Tgus.Select(doc, "//w:tr/w:tcMar").Count);
             Assert.Equal("tl2br tr2bl", Cells(doc, "//w:tcBorders/w:tl2br | //w:tcBorders/w:tr2bl"));
         }
     }
