@@ -1579,7 +1579,7 @@ namespace tgus2docx
 			}
 			tbl.AppendChild(tblGrid);
 
-			int rdcnt, cdcnt, ecnt = 0, ecell = 0, emar = 0, ecr, mr;
+			int rdcnt, cdcnt, ecnt = 0, ecell = 0, ecr, mr;
 			bool bmergenxt = false;
 			bool span = false;
 
@@ -1686,7 +1686,6 @@ namespace tgus2docx
 					// The entry's own tcMar goes into the tcPr of the cell just added.
 					if (tv != null)
 						tbltr.LastChild.FirstChild.AppendChild(tgentrymargins[Array.IndexOf(tgentries, tv)]);
-					emar++;
 					span = false;
 				}
 
