@@ -1,8 +1,5 @@
 using System;
 using System.Text.RegularExpressions;
-using System.Windows.Forms;
-using tgus2docx;
-using Ionic.Zip;
 namespace tgus2docx
 {
     /// <summary>
@@ -205,7 +202,6 @@ namespace tgus2docx
         {
             int d = 0;
             Property TestProp = new Property(true);
-            string zen = TestProp.zenGetSet;
             // Everything up to .exe, an optional quote and the following whitespace is removed,
             // leaving only the arguments; if no .exe is found the whole command line is counted.
             string tmp = Regex.Replace(TestProp.zenGetSet, "^(.*).exe\"?\\s+(?<hikisu>.*)", "${hikisu}");
@@ -221,13 +217,11 @@ namespace tgus2docx
                 }
                 else if (string.IsNullOrEmpty(sca))
                 {
-                    string tem = String.Format("{0}", tmp[i]);
-                    sca = tem;
+                    sca = String.Format("{0}", tmp[i]);
                 }
                 else
                 {
-                    string test = String.Format("{0}", tmp[i]);
-                    sca += test;
+                    sca += String.Format("{0}", tmp[i]);
                 }
             }
             return sca;
