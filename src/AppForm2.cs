@@ -232,7 +232,7 @@ namespace tgus2docx
                 // 完了
                 StatusComplete();
 
-                MessageBox.Show((IWin32Window)null, "docxファイルへの変換が完了しました。docX変換を終了します。", "[Complete]", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show(null, "docxファイルへの変換が完了しました。docX変換を終了します。", "[Complete]", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 
             }
             else
@@ -240,7 +240,7 @@ namespace tgus2docx
                 // 変換に失敗
                 conv.ErrorMessage.DispErrorMessage();
                 StatusFailure();
-                MessageBox.Show((IWin32Window)null, "docxファイルへの変換に失敗しました。docX変換を終了します。", "[ERROR01]", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show(null, "docxファイルへの変換に失敗しました。docX変換を終了します。", "[ERROR01]", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
             // converterが作った一時フォルダ名をプロパティにセット
             tempfolder = conv.ConverterTempFolder;

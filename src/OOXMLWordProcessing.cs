@@ -2056,7 +2056,7 @@ namespace tgus2docx
 
 		public static XmlElement CreateOOXMLDocumentRelationship(XmlDocument doc, string id, string type, string target)
 		{
-			XmlElement rel = (XmlElement)doc.CreateElement("Relationship");
+			XmlElement rel = doc.CreateElement("Relationship");
 
 			rel.SetAttribute("Id", id);
 			rel.SetAttribute("Type", type);
@@ -2067,7 +2067,7 @@ namespace tgus2docx
 
 		public static XmlElement CreateOOXMLDocumentRelationship(XmlDocument doc, string id, string target)
 		{
-			XmlElement rel = (XmlElement)doc.CreateElement("Relationship");
+			XmlElement rel = doc.CreateElement("Relationship");
 
 			rel.SetAttribute("Id", id);
 			XmlAttribute Type = doc.CreateAttribute("Type");
@@ -2241,10 +2241,10 @@ namespace tgus2docx
 						// previous run, and only the last character goes inside the eq \o\ac
 						// field. For "ABC" the field combines "C" and "AB" stays plain. The static
 						// flags carry this across calls and are not thread-safe.
-						if (child.PreviousSibling.InnerText.ToString().Length > 1)
+						if (child.PreviousSibling.InnerText.Length > 1)
 						{
-							extraenc = Regex.Replace(child.PreviousSibling.InnerText.ToString(), @"^(.*).$", "$1");
-							encbase = Regex.Replace(child.PreviousSibling.InnerText.ToString(), @"^(.*)(.)$", "$2");
+							extraenc = Regex.Replace(child.PreviousSibling.InnerText, @"^(.*).$", "$1");
+							encbase = Regex.Replace(child.PreviousSibling.InnerText, @"^(.*)(.)$", "$2");
 							enclengthover = true;
 							para.InsertBefore(CreateWordProcessingTextForEnc(doc, extraenc, itp), para.LastChild);
 						}
@@ -2338,7 +2338,7 @@ namespace tgus2docx
 														// capped at 60. A ratio above 60% becomes 60 and
 														// smaller ratios are truncated, so x=50, y=100 gives
 														// 50.
-														itp.ExpandedCompressedScale = string.Format("{0}", (rw / rh) * 100m > 60m ? (int) 60 : (int) (rw / rh * 100m));
+														itp.ExpandedCompressedScale = string.Format("{0}", (rw / rh) * 100m > 60m ? 60 : (int) (rw / rh * 100m));
 													}
 													else
 														itp.ExpandedCompressedScale = string.Empty;
