@@ -1094,9 +1094,9 @@ namespace tgus2docx
 
 			if (strjc == "right")
 			{
-				XmlElement strmarginright = doc.CreateElement("w", "wordWrap", nsuri_w);
-				strmarginright.SetAttribute("val", nsuri_w, @"0");
-				pPr.AppendChild(strmarginright);
+				XmlElement wordWrap = doc.CreateElement("w", "wordWrap", nsuri_w);
+				wordWrap.SetAttribute("val", nsuri_w, @"0");
+				pPr.AppendChild(wordWrap);
 			}
 
 			pPr.AppendChild(CreateWordProcessingJustification(doc, strjc));	// <w:jc w:val="" />
@@ -1614,14 +1614,14 @@ namespace tgus2docx
 						colname = curtgentry.HasAttribute("colname") ? curtgentry.GetAttribute("colname") : curtgentry.GetAttribute("namest");
 						bmergenxt = true;
 
-						foreach(XmlNode na4child in tgrows[rdcnt + 1].SelectNodes("entry"))
+						foreach(XmlNode nextentry in tgrows[rdcnt + 1].SelectNodes("entry"))
 						{
-							if(((XmlElement)na4child).HasAttribute("colname"))
+							if(((XmlElement)nextentry).HasAttribute("colname"))
 							{
-								if(((XmlElement)na4child).GetAttribute("colname") == colname)
+								if(((XmlElement)nextentry).GetAttribute("colname") == colname)
 									bmergenxt = false;
 							}
-							else if(((XmlElement)na4child).HasAttribute("namest") && int.Parse(((XmlElement)na4child).GetAttribute("namest")) <= int.Parse(colname) && int.Parse(((XmlElement)na4child).GetAttribute("nameend")) >= int.Parse(colname))
+							else if(((XmlElement)nextentry).HasAttribute("namest") && int.Parse(((XmlElement)nextentry).GetAttribute("namest")) <= int.Parse(colname) && int.Parse(((XmlElement)nextentry).GetAttribute("nameend")) >= int.Parse(colname))
 									bmergenxt = false;
 						}
 						
@@ -2166,7 +2166,7 @@ namespace tgus2docx
 		{
 			XmlElement r, t;
 			decimal rw, rh;
-			XmlElement gfct;
+			XmlElement fscale;
 
 			// Reaching the end of a child list means a container has closed. The state it set
 			// (kakomi border/shading, enc combined character, jidori fit text) is reset according
@@ -2324,15 +2324,15 @@ namespace tgus2docx
 								case "lfont":
 									if (child.SelectSingleNode("fscale") != null)
 									{
-										gfct = (XmlElement)child.SelectSingleNode("fscale");
-										if (gfct.HasAttribute("x") && gfct.HasAttribute("y"))
+										fscale = (XmlElement)child.SelectSingleNode("fscale");
+										if (fscale.HasAttribute("x") && fscale.HasAttribute("y"))
 										{
-											if(gfct.GetAttribute("x") != "100" || gfct.GetAttribute("y") != "100")
+											if(fscale.GetAttribute("x") != "100" || fscale.GetAttribute("y") != "100")
 											{
-												if(gfct.GetAttribute("x") != gfct.GetAttribute("y"))
+												if(fscale.GetAttribute("x") != fscale.GetAttribute("y"))
 												{
-													if(decimal.TryParse(gfct.GetAttribute("x"), out rw) &&
-														decimal.TryParse(gfct.GetAttribute("y"), out rh))
+													if(decimal.TryParse(fscale.GetAttribute("x"), out rw) &&
+														decimal.TryParse(fscale.GetAttribute("y"), out rh))
 													{
 														// The horizontal scale is x/y as a percentage,
 														// capped at 60. A ratio above 60% becomes 60 and

@@ -758,20 +758,20 @@ namespace tgus2docx
     private static XmlElement TGCreateDefaultZenkaitoHeader(XmlNode node)
 	{
     	XmlDocument xmlDoc = ((XmlElement)node).OwnerDocument;
-    	XmlElement ele1 = xmlDoc.CreateElement("frame");
-    	ele1.SetAttribute("type", "zenkaito");
-    	ele1.SetAttribute("multicol", "true");
-    	ele1.SetAttribute("space-after", "20pt");
-    	ele1.SetAttribute("font-size", "14pt");
-    	ele1.SetAttribute("font", "ＭＳ ゴシック");
-    	XmlElement ele2 = xmlDoc.CreateElement("p");
-    	ele2.SetAttribute("text-align", "center");
-  		ele2.AppendChild(xmlDoc.CreateElement("ul-s"));
-  		ele2.AppendChild(xmlDoc.CreateTextNode("答・解説"));
-  		ele2.AppendChild(xmlDoc.CreateElement("ul-e"));
+    	XmlElement frame = xmlDoc.CreateElement("frame");
+    	frame.SetAttribute("type", "zenkaito");
+    	frame.SetAttribute("multicol", "true");
+    	frame.SetAttribute("space-after", "20pt");
+    	frame.SetAttribute("font-size", "14pt");
+    	frame.SetAttribute("font", "ＭＳ ゴシック");
+    	XmlElement para = xmlDoc.CreateElement("p");
+    	para.SetAttribute("text-align", "center");
+  		para.AppendChild(xmlDoc.CreateElement("ul-s"));
+  		para.AppendChild(xmlDoc.CreateTextNode("答・解説"));
+  		para.AppendChild(xmlDoc.CreateElement("ul-e"));
  		
-    	ele1.AppendChild(ele2);
-    	return ele1;
+    	frame.AppendChild(para);
+    	return frame;
 	}
   }
 }
