@@ -411,7 +411,7 @@ namespace tgus2docx
 			}
 		}
 
-		// ■ベントハンドラ--------------------------------------------
+		// ■イベントハンドラ--------------------------------------------
 		void msgbtn_Click(object sender, EventArgs e)
 		{
 			this.convert();

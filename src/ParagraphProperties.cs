@@ -30,7 +30,7 @@ namespace tgus2docx
             set { indent = value; }
         }
 
-        public string OhterLineIndent
+        public string OtherLineIndent
         {
             get { return indent2; }
             set { indent2 = value; }
